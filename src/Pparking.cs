@@ -103,55 +103,7 @@ public class Pparking : MonoBehaviour {
                 else
                 {
 
-                    // The reward falls as elapsed time grows. Random.Range on ints excludes its
-                    // max, so under 60 seconds gives 300 to 399 and 240 seconds or more gives 60
-                    // to 99.
-                    if (AppController.TimeF < 60)
-                    {
-                        earn = Random.Range(300, 400);
-                    }
-                    else if (AppController.TimeF >= 60 && AppController.TimeF < 120)
-                    {
-                        earn = Random.Range(300, 350);
-                    }
-                    else if (AppController.TimeF >= 120 && AppController.TimeF < 180)
-                    {
-                        earn = Random.Range(250, 300);
-                    }
-                    else if (AppController.TimeF >= 180 && AppController.TimeF < 240)
-                    {
-                        earn = Random.Range(200, 220);
-                    }
-                    else
-                    {
-
-                        earn = Random.Range(60, 100);
-                    }
-                    
-
-
-
-                    int total = PlayerPrefs.GetInt("coins");
-                    total += earn;
-                    DialogueCoins.text = "$ " + earn;
-                    RateDialogueCoins.text = "$ " + earn;
-                    PlayerPrefs.SetInt("coins", total);
-                    PlayerPrefs.Save();
-
-                    
-
-                    // Unlocks only when the current level is the furthest reached, so replaying an
-                    // older level adds coins but no new level.
-                    if (AppController.selectedlevel >= PlayerPrefs.GetInt("ulevels"))
-                    {
-
-
-                        int levels = PlayerPrefs.GetInt("ulevels")+1;
-                        PlayerPrefs.SetInt("ulevels", levels);
-                        PlayerPrefs.Save();
-                    }
-                    // Stops both clocks in GGameManager and makes it open the complete dialogue.
-                    GGameManager.JobDone = true;
+                    Reward(DialogueCoins, RateDialogueCoins);
 
                 }
 
@@ -191,49 +143,7 @@ public class Pparking : MonoBehaviour {
                 if (GGameManager.CarNum == -1)
                 {
 
-                    if (AppController.TimeF < 60)
-                    {
-                        earn = Random.Range(300, 400);
-                    }
-                    else if (AppController.TimeF >= 60 && AppController.TimeF < 120)
-                    {
-                        earn = Random.Range(300, 350);
-                    }
-                    else if (AppController.TimeF >= 120 && AppController.TimeF < 180)
-                    {
-                        earn = Random.Range(250, 300);
-                    }
-                    else if (AppController.TimeF >= 180 && AppController.TimeF < 240)
-                    {
-                        earn = Random.Range(200, 220);
-                    }
-                    else
-                    {
-
-                        earn = Random.Range(60, 100);
-                    }
-
-
-                    
-
-                    int total = PlayerPrefs.GetInt("coins");
-                    total += earn;
-                    DialogueCoins.text = "$ " + earn;
-                    RateDialogueCoins.text = "$ " + earn;
-                    PlayerPrefs.SetInt("coins", total);
-                    PlayerPrefs.Save();
-
-                    
-
-                    if (AppController.selectedlevel >= PlayerPrefs.GetInt("ulevels"))
-                    {
-
-
-                        int levels = PlayerPrefs.GetInt("ulevels") + 1;
-                        PlayerPrefs.SetInt("ulevels", levels);
-                        PlayerPrefs.Save();
-                    }
-                    GGameManager.JobDone = true;
+                    Reward(DialogueCoins, RateDialogueCoins);
 
                 }
 
@@ -255,6 +165,63 @@ public class Pparking : MonoBehaviour {
 
     }
 
+    /// <summary>
+    /// Ends the level once the last car or the truck arrives: draws earn by elapsed time, shows it,
+    /// saves the coins and unlocks the next level.
+    /// </summary>
+    public static void Reward(Text DialogueCoins, Text RateDialogueCoins)
+    {
+        // The reward falls as elapsed time grows. Random.Range on ints excludes its
+        // max, so under 60 seconds gives 300 to 399 and 240 seconds or more gives 60
+        // to 99.
+        if (AppController.TimeF < 60)
+        {
+            earn = Random.Range(300, 400);
+        }
+        else if (AppController.TimeF >= 60 && AppController.TimeF < 120)
+        {
+            earn = Random.Range(300, 350);
+        }
+        else if (AppController.TimeF >= 120 && AppController.TimeF < 180)
+        {
+            earn = Random.Range(250, 300);
+        }
+        else if (AppController.TimeF >= 180 && AppController.TimeF < 240)
+        {
+            earn = Random.Range(200, 220);
+        }
+        else
+        {
+
+            earn = Random.Range(60, 100);
+        }
+        
+
+
+
+        int total = PlayerPrefs.GetInt("coins");
+        total += earn;
+        DialogueCoins.text = "$ " + earn;
+        RateDialogueCoins.text = "$ " + earn;
+        PlayerPrefs.SetInt("coins", total);
+        PlayerPrefs.Save();
+
+        
+
+        // Unlocks only when the current level is the furthest reached, so replaying an
+        // older level adds coins but no new level.
+        if (AppController.selectedlevel >= PlayerPrefs.GetInt("ulevels"))
+        {
+
+
+            int levels = PlayerPrefs.GetInt("ulevels")+1;
+            PlayerPrefs.SetInt("ulevels", levels);
+            PlayerPrefs.Save();
+        }
+        // Stops both clocks in GGameManager and makes it open the complete dialogue.
+        GGameManager.JobDone = true;
+
+    }
 
     IEnumerator abc()
     {
