@@ -166,11 +166,17 @@ public class Pparking : MonoBehaviour {
     }
 
     /// <summary>
-    /// Ends the level once the last car or the truck arrives: draws earn by elapsed time, shows it,
-    /// saves the coins and unlocks the next level.
+    /// Ends the level once the last car or the truck arrives in time: draws earn by elapsed time,
+    /// shows it, saves the coins and unlocks the next level.
     /// </summary>
     public static void Reward(Text DialogueCoins, Text RateDialogueCoins)
     {
+        // A level whose time has run out has already failed, so a late arrival pays nothing.
+        if (AppController.TimeB <= 0)
+        {
+            return;
+        }
+
         // The reward falls as elapsed time grows. Random.Range on ints excludes its
         // max, so under 60 seconds gives 300 to 399 and 240 seconds or more gives 60
         // to 99.

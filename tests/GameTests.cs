@@ -65,6 +65,11 @@ public class GameTests
         var elapsed = AppController.TimeF;
         env.Do("wait 1");
         Assert.Equal(elapsed, AppController.TimeF);
+
+        foreach (var c in new[] { "arrive", "arrive", "arrive", "arrive" }) env.Do(c);
+        Assert.Equal(500, PlayerPrefs.GetInt("coins"));
+        Assert.Equal(0, PlayerPrefs.GetInt("ulevels"));
+        Assert.False(env.gm.levelCompleteDialogue.activeSelf);
     }
 
     [Fact]
