@@ -94,7 +94,7 @@ public class Pparking : MonoBehaviour {
                 // next car.
                 if (GGameManager.CarNum < 4)
                 {
-                    StartCoroutine(abc());
+                    StartCoroutine(ShowDelayImage());
                     Carshift();
                 
                     
@@ -149,7 +149,7 @@ public class Pparking : MonoBehaviour {
 
                 else if (GGameManager.CarNum > -1)
                 {
-                    StartCoroutine(abc());
+                    StartCoroutine(ShowDelayImage());
                     CarshiftUnload();
 
 
@@ -229,7 +229,7 @@ public class Pparking : MonoBehaviour {
 
     }
 
-    IEnumerator abc()
+    IEnumerator ShowDelayImage()
     {
 
         DelayImage.SetActive(true);
