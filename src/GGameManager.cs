@@ -105,12 +105,10 @@ public class GGameManager : MonoBehaviour {
             if (AppController.selectedlevel == 1 || AppController.selectedlevel == 7 || AppController.selectedlevel == 13)
             {
                 ParkinGCarsParent.transform.position = ParkingCarsSpawners[0].transform.position;
-                ParkinGCarsParent.transform.position = ParkingCarsSpawners[0].transform.position;
             }
 
             if (AppController.selectedlevel == 4 || AppController.selectedlevel == 10)
             {
-                ParkinGCarsParent.transform.position = ParkingCarsSpawners[1].transform.position;
                 ParkinGCarsParent.transform.position = ParkingCarsSpawners[1].transform.position;
             }
 
